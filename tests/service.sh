@@ -39,9 +39,10 @@ check "no line is logged after the stop" '[ "$(lines)" = "$count" ]'
 dir=$(mktemp -d); start
 entry() { grep -l "^Source: Service Control Manager$" "$dir"/events/Application/*.log 2>/dev/null | head -1; }
 check "an event entry is written" 'wait_for "[ -n \"\$(entry)\" ]"'
+e=$(entry)
 check "the entry is an Error with event ID 1000 and the failure's message" \
-    'grep -qx "InstanceID: 1000" "$(entry)" && grep -qx "EntryType: 1" "$(entry)" &&
-     grep -q "^Error during Posh Weather Service operations (" "$(entry)"'
+    '[ -n "$e" ] && grep -qx "InstanceID: 1000" "$e" && grep -qx "EntryType: 1" "$e" &&
+     grep -q "^Error during Posh Weather Service operations (" "$e"'
 check "no log file is made" '[ -z "$(find "$dir" -name "*PoshWeatherService.log")" ]'
 
 echo "$passed passed, $failed failed"
