@@ -50,9 +50,8 @@ namespace PoshService
                 catch (SystemException ex)
                 {
                     message = $"Error during Posh Weather Service operations ({ex.Message})";
-                    // Writes under the "Service Control Manager" source, so an error entry appears
-                    // to come from that source.
-                    EventLog.WriteEntry("Service Control Manager", message, EventLogEntryType.Error, 1000);
+                    // Writes under this service's own name as the source.
+                    EventLog.WriteEntry(ServiceName, message, EventLogEntryType.Error, 1000);
                 }
                 
             };

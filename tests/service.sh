@@ -37,7 +37,7 @@ check "no line is logged after the stop" '[ "$(lines)" = "$count" ]'
 
 # b. A failed write is reported to the event log.
 dir=$(mktemp -d); start
-entry() { grep -l "^Source: Service Control Manager$" "$dir"/events/Application/*.log 2>/dev/null | head -1; }
+entry() { grep -l "^Source: Service1$" "$dir"/events/Application/*.log 2>/dev/null | head -1; }
 check "an event entry is written" 'wait_for "[ -n \"\$(entry)\" ]"'
 e=$(entry)
 check "the entry is an Error with event ID 1000 and the failure's message" \
